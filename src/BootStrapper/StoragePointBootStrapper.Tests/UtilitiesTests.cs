@@ -45,7 +45,7 @@ namespace StoragePointBootStrapper.Tests
             this.WriteKey("15.0", "Installed", "15.0.4569.1000", null);
             Assert.Equal(new Version(15, 0, 4569, 1000), Utilities.GetInstalledSharePointVersion());
 
-            Registry.LocalMachine.OpenSubKey(WebServerExtensions + @"\15.0", true).DeleteValue("Version");
+            Registry.LocalMachine.DeleteSubKeyTree(WebServerExtensions + @"\15.0");
             this.WriteKey("15.0", "INSTALLED", null, "15.0.4420.1017");
             Assert.Equal(new Version(15, 0, 4420, 1017), Utilities.GetInstalledSharePointVersion());
         }
