@@ -4,7 +4,6 @@ namespace StoragePointBootStrapper
     using System.ComponentModel;
     using System.Diagnostics;
     using System.IO;
-    using System.Reflection;
 
     /// <summary>
     /// BootStrapperExecutionCode class.
@@ -87,8 +86,6 @@ namespace StoragePointBootStrapper
             _bw.ReportProgress(percentage);
             string tmpPath = worker.FullFilePath ?? Path.Combine(Path.GetTempPath(), worker.FileName);
 
-            Assembly asm = Assembly.GetExecutingAssembly();
-
             // copy the file to the target path
             try
             {
@@ -157,7 +154,6 @@ namespace StoragePointBootStrapper
         /// <param name="e">An System.ComponentModel.ProgressChangedEventArgs that contains the event data.</param>
         private void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            _ = (BackgroundWorkerExt)sender;
             _progressForm.SetPercent(e.ProgressPercentage);
 
             if (e.ProgressPercentage == 100 && _progressForm != null)
@@ -175,8 +171,6 @@ namespace StoragePointBootStrapper
         /// <param name="e">An System.ComponentModel.RunWorkerCompletedEventArgs that contains the event data.</param>
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _ = (BackgroundWorkerExt)sender;
-
             if (_progressForm != null)
             {
                 _progressForm.DialogResult = true;
