@@ -194,16 +194,16 @@ namespace StoragePointBootStrapper
         /// <summary>
         /// Gets installed SharePoint hive registry key.
         /// </summary>
-        /// <param name="storagePointHiveKey">StoragePoint hive key.</param>
+        /// <param name="sharePointHiveKey">SharePoint hive key.</param>
         /// <returns>Returns installed SharePoint hive registry key.</returns>
-        private static RegistryKey GetInstalledSharePointHiveRegistryKey(string storagePointHiveKey)
+        private static RegistryKey GetInstalledSharePointHiveRegistryKey(string sharePointHiveKey)
         {
             RegistryKey hiveKey = null;
             string spDetected = null;
 
             try
             {
-                hiveKey = Registry.LocalMachine.OpenSubKey(storagePointHiveKey);
+                hiveKey = Registry.LocalMachine.OpenSubKey(sharePointHiveKey);
 
                 if (hiveKey != null)
                 {
@@ -228,7 +228,7 @@ namespace StoragePointBootStrapper
         /// <summary>
         /// Tries to load assembly.
         /// </summary>
-        /// <param name="assemblyName">StoragePoint assembly name.</param>
+        /// <param name="assemblyName">SharePoint assembly name.</param>
         /// <returns>Returns assembly.</returns>
         public static Assembly TryLoadAssembly(string assemblyName)
         {
